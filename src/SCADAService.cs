@@ -43,7 +43,7 @@ namespace SCADAWEB
         /// </summary>
         public void Reset() => Context.ChangeTracker.Entries().Where(e => e.Entity != null).ToList().ForEach(e => e.State = EntityState.Detached);
 
-        public void ApplyQuery<T>(ref IQueryable<T> items, Radzen.Query query = null)
+        public static void ApplyQuery<T>(ref IQueryable<T> items, Radzen.Query query = null)
         {
             if (query != null)
             {

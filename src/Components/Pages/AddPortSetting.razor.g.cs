@@ -13,25 +13,10 @@ namespace SCADAWEB.Components.Pages
     using SCADAWEB;
     using SCADAWEB.Components;
     using SCADAWEB.Components.Layout;
-    using SCADAWEB.Components.ProNet;
     using SCADAWEB.Data;
     using SCADAWEB.Models;
-    using SCADAWEB.Models.Authentication;
-    using SCADAWEB.Models.MetaData;
-    using SCADAWEB.Models.MMPPNN;
-    using SCADAWEB.Models.ProNet;
     using SCADAWEB.Models.SCADA;
-    using SCADAWEB.Models.SCADALogs;
     using SCADAWEB.Services;
-    using SCADAWEB.Services.Email;
-    using SCADAWEB.Services.MMPPNN_CM;
-    using SCADAWEB.Services.ReportMgmt;
-    using SCADAWEB.Services.RTUOperations;
-    using SCADAWEB.Services.SCADALogs;
-    using SCADAWEB.Services.SCADAMgmt;
-    using SCADAWEB.Services.SCADASettings;
-    using SCADAWEB.Services.Settings;
-    using SCADAWEB.Services.Utilities;
 
     [Microsoft.AspNetCore.Components.RouteAttribute("/add-port-setting")]
     [Microsoft.AspNetCore.Components.LayoutAttribute(typeof(MainLayout))]

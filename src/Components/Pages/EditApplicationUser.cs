@@ -82,7 +82,17 @@ namespace SCADAWEB.Components.Pages
                                 // Multiple-selection drop-down over roles, showing Name and
                                 // storing Id; the selected ids are written back into userRoles,
                                 // which FormSubmit maps to role objects.
-                                __Blazor.SCADAWEB.Components.Pages.EditApplicationUser.TypeInference.CreateRadzenDropDown_0(__builder6, 50, 51, roles, 52, true, 53, "width: 100%", 54, "Name", 55, "Id", 56, "Roles", 57, userRoles, 58, Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Collections.Generic.IEnumerable<string>>(this, Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => userRoles = __value, userRoles)), 59, () => userRoles);
+                                __builder6.OpenComponent<Radzen.Blazor.RadzenDropDown<global::System.Collections.Generic.IEnumerable<string>>>(50);
+                                __builder6.AddComponentParameter(51, "Data", (object)(roles));
+                                __builder6.AddComponentParameter(52, "Multiple", (object)(true));
+                                __builder6.AddComponentParameter(53, "Style", (object)("width: 100%"));
+                                __builder6.AddComponentParameter(54, "TextProperty", (object)("Name"));
+                                __builder6.AddComponentParameter(55, "ValueProperty", (object)("Id"));
+                                __builder6.AddComponentParameter(56, "Name", (object)("Roles"));
+                                __builder6.AddComponentParameter(57, "Value", (object)(userRoles));
+                                __builder6.AddComponentParameter(58, "ValueChanged", (object)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<global::System.Collections.Generic.IEnumerable<string>>(this, __value => userRoles = __value)));
+                                __builder6.AddComponentParameter(59, "ValueExpression", (object)((global::System.Linq.Expressions.Expression<global::System.Func<global::System.Collections.Generic.IEnumerable<string>>>)(() => userRoles)));
+                                __builder6.CloseComponent();
                             }));
                             __builder5.CloseComponent();
                             __builder5.AddMarkupContent(60, "\r\n                ");

@@ -38,7 +38,7 @@ namespace SCADAWEB.Components.Pages
 
         [Inject] protected NotificationService NotificationService { get; set; }
 
-        [Inject] protected ModbusTcpService ModbusService { get; set; }
+        [Inject] protected ModbusService ModbusService { get; set; }
 
         [Inject] protected SecurityService Security { get; set; }
 
