@@ -223,17 +223,51 @@ namespace SCADAWEB.Components.Pages
                 row.AddComponentParameter(21, "SizeMD", (int?)6);
                 row.AddAttribute(22, "ChildContent", (RenderFragment)(column =>
                 {
-                    // This right-hand stack has no children, so no toolbar controls are drawn
-                    // here, even though AddButtonClick and ExportClick exist.
                     column.OpenComponent<RadzenStack>(23);
                     column.AddComponentParameter(24, "Orientation", Orientation.Horizontal);
                     column.AddComponentParameter(25, "AlignItems", AlignItems.Center);
                     column.AddComponentParameter(26, "JustifyContent", JustifyContent.End);
                     column.AddComponentParameter(27, "Gap", "0.5rem");
+                    column.AddAttribute(28, "ChildContent", (RenderFragment)(buttons =>
+                    {
+                        buttons.OpenComponent<RadzenSplitButton>(0);
+                        buttons.AddComponentParameter(1, "Icon", "get_app");
+                        buttons.AddComponentParameter(2, "Text", "Export");
+                        buttons.AddComponentParameter(3, "Click", EventCallback.Factory.Create<RadzenSplitButtonItem>(this, ExportClick));
+                        buttons.AddComponentParameter(4, "Variant", Variant.Flat);
+                        buttons.AddComponentParameter(5, "Shade", Shade.Lighter);
+                        buttons.AddAttribute(6, "ChildContent", (RenderFragment)(items =>
+                        {
+                            items.OpenComponent<RadzenSplitButtonItem>(0);
+                            items.AddComponentParameter(1, "Text", "Excel");
+                            items.AddComponentParameter(2, "Value", "xlsx");
+                            items.CloseComponent();
+
+                            items.OpenComponent<RadzenSplitButtonItem>(3);
+                            items.AddComponentParameter(4, "Text", "CSV");
+                            items.AddComponentParameter(5, "Value", "csv");
+                            items.CloseComponent();
+                        }));
+                        buttons.CloseComponent();
+
+                        buttons.OpenComponent<RadzenButton>(7);
+                        buttons.AddComponentParameter(8, "Icon", "add_circle_outline");
+                        buttons.AddComponentParameter(9, "Text", "Add");
+                        buttons.AddComponentParameter(10, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, AddButtonClick));
+                        buttons.AddComponentParameter(11, "Variant", Variant.Flat);
+                        buttons.CloseComponent();
+                    }));
                     column.CloseComponent();
                 }));
                 row.CloseComponent();
             }));
+            stack.CloseComponent();
+
+            stack.OpenComponent<RadzenTextBox>(122);
+            stack.AddComponentParameter(123, "Placeholder", "Search ...");
+            stack.AddComponentParameter(124, "Style", "display: block; width: 100%; border-radius: 20px");
+            stack.AddAttribute(125, "oninput", EventCallback.Factory.Create<ChangeEventArgs>(this, Search));
+            stack.AddAttribute(126, "aria-label", "Search by all string columns");
             stack.CloseComponent();
         }
 
@@ -356,14 +390,11 @@ namespace SCADAWEB.Components.Pages
             }));
             columns.CloseComponent();
 
-            // The delete column is hidden (Visible false), so GridDeleteButtonClick cannot be
-            // reached from this page as rendered.
             columns.OpenComponent<RadzenDataGridColumn<PortSetting>>(106);
             columns.AddComponentParameter(107, "Filterable", false);
             columns.AddComponentParameter(108, "Sortable", false);
             columns.AddComponentParameter(109, "Width", "70px");
             columns.AddComponentParameter(110, "TextAlign", TextAlign.Center);
-            columns.AddComponentParameter(111, "Visible", false);
             columns.AddAttribute(112, "Template", (RenderFragment<PortSetting>)(portSetting => button =>
             {
                 button.OpenComponent<RadzenButton>(113);
