@@ -414,7 +414,7 @@ namespace SCADAWEB
 
                     startY = 20;
                       gfx.DrawString(
-                      "CYLATRA SCADA SYSTEM",
+                      "LANRAVEX SCADA SYSTEM",
                       titleFont,
                       PdfSharpCore.Drawing.XBrushes.Black,
                       new PdfSharpCore.Drawing.XRect(

@@ -64,11 +64,11 @@ namespace SCADAWEB.Components.Pages
 
             // The location is escaped because it is free text from the service; the dates use the
             // round-trip "O" format, so the server can parse them exactly, with no dependence on
-            // culture.
+            // culture, and are escaped too, since the "+" of their offset would read as a space.
             string url = $"api/report/download" +
                          $"?location={Uri.EscapeDataString(SelectedLocation)}" +
-                         $"&fromDate={FromDate:O}" +
-                         $"&toDate={ToDate:O}";
+                         $"&fromDate={Uri.EscapeDataString(FromDate.ToString("O"))}" +
+                         $"&toDate={Uri.EscapeDataString(ToDate.ToString("O"))}";
 
             // forceLoad makes the browser issue a real GET to the server endpoint instead of
             // client-side routing, so the file response is delivered as a download.
