@@ -56,7 +56,7 @@ namespace SCADAWEB.Components.Pages
                                 __builder6.AddComponentParameter(30, "Name", (object)("UserName"));
                                 __builder6.AddComponentParameter(31, "Value", (object)(user.UserName));
                                 __builder6.AddComponentParameter(32, "ValueChanged", (object)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => user.UserName = __value, user.UserName))));
-                                __builder6.AddComponentParameter(33, "ValueExpression", (object)(() => user.UserName));
+                                __builder6.AddComponentParameter(33, "ValueExpression", (object)((global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => user.UserName)));
                                 __builder6.CloseComponent();
                             }));
                             __builder5.CloseComponent();
@@ -70,7 +70,7 @@ namespace SCADAWEB.Components.Pages
                                 __builder6.AddComponentParameter(41, "Name", (object)("Email"));
                                 __builder6.AddComponentParameter(42, "Value", (object)(user.Email));
                                 __builder6.AddComponentParameter(43, "ValueChanged", (object)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => user.Email = __value, user.Email))));
-                                __builder6.AddComponentParameter(44, "ValueExpression", (object)(() => user.Email));
+                                __builder6.AddComponentParameter(44, "ValueExpression", (object)((global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => user.Email)));
                                 __builder6.CloseComponent();
                             }));
                             __builder5.CloseComponent();
@@ -107,7 +107,7 @@ namespace SCADAWEB.Components.Pages
                                 // Security.UpdateUser.
                                 __builder6.AddComponentParameter(68, "Value", (object)(user.Password));
                                 __builder6.AddComponentParameter(69, "ValueChanged", (object)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => user.Password = __value, user.Password))));
-                                __builder6.AddComponentParameter(70, "ValueExpression", (object)(() => user.Password));
+                                __builder6.AddComponentParameter(70, "ValueExpression", (object)((global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => user.Password)));
                                 __builder6.CloseComponent();
                             }));
                             __builder5.AddAttribute(71, "Helper", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
@@ -129,7 +129,7 @@ namespace SCADAWEB.Components.Pages
                                 __builder6.AddComponentParameter(82, "Name", (object)("ConfirmPassword"));
                                 __builder6.AddComponentParameter(83, "Value", (object)(user.ConfirmPassword));
                                 __builder6.AddComponentParameter(84, "ValueChanged", (object)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<string>(this, global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.CreateInferredEventCallback(this, __value => user.ConfirmPassword = __value, user.ConfirmPassword))));
-                                __builder6.AddComponentParameter(85, "ValueExpression", (object)(() => user.ConfirmPassword));
+                                __builder6.AddComponentParameter(85, "ValueExpression", (object)((global::System.Linq.Expressions.Expression<global::System.Func<string>>)(() => user.ConfirmPassword)));
                                 __builder6.CloseComponent();
                             }));
                             __builder5.AddAttribute(86, "Helper", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
