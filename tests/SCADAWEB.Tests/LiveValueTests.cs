@@ -1,5 +1,4 @@
 using Bunit;
-using Microsoft.Extensions.DependencyInjection;
 using SCADAWEB.Components.Pages;
 using SCADAWEB.Data;
 using SCADAWEB.Models.SCADA;
@@ -55,7 +54,7 @@ public class LiveValueTests : PageTest
 
         page.FindAll(".rz-data-row")[0].QuerySelector("button")!.Click();
         Dialogs.WaitForAssertion(() => Assert.Equal("21.5 GOOD", Card()));
-        Dialogs.InvokeAsync(() => Context.Services.GetRequiredService<Radzen.DialogService>().Close());
+        CloseDialog();
         page.FindAll(".rz-data-row")[1].QuerySelector("button")!.Click();
         Dialogs.WaitForAssertion(() => Assert.Equal("ERROR COMM_FAIL", Card()));
     }

@@ -95,6 +95,8 @@ public abstract class PageTest : IClassFixture<ScadaFactory>, IDisposable
         Dialogs.Find("form").Submit();
     }
 
+    protected void CloseDialog() => Dialogs.InvokeAsync(() => Context.Services.GetRequiredService<DialogService>().Close());
+
     /// <summary>
     /// Clicks the delete button of the first grid row and answers the confirmation with yes.
     /// </summary>
