@@ -54,4 +54,15 @@ public class SignInTests : IClassFixture<ScadaFactory>
         Assert.Equal(HttpStatusCode.Redirect, afterwards.StatusCode);
         Assert.Contains("/login?redirectUrl=", afterwards.Headers.Location!.OriginalString);
     }
+
+    [Fact]
+    public async Task TheThemeCookieChoosesTheTheme()
+    {
+        var request = new HttpRequestMessage(HttpMethod.Get, "/login");
+        request.Headers.Add("Cookie", "SCADAWEBTheme=dark");
+
+        var page = await (await factory.Anonymous().SendAsync(request)).Content.ReadAsStringAsync();
+
+        Assert.Contains("_content/Radzen.Blazor/css/dark-base.css", page);
+    }
 }
