@@ -27,7 +27,7 @@ public class AccountPageTests : PageTest
     }
 
     [Fact]
-    public void UsersAreListedAddedWithRolesEditedAndDeleted()
+    public async Task UsersAreListedAddedWithRolesEditedAndDeleted()
     {
         var page = Context.Render<ApplicationUsers>();
         page.WaitForAssertion(() => Assert.Equal(new[] { "admin@scada.local | Admin" }, Rows(page)));
@@ -45,7 +45,7 @@ public class AccountPageTests : PageTest
         page.WaitForAssertion(() => Assert.Equal("lead@plant.local | Admin, Engineer", Rows(page)[1]));
         var users = Service<UserManager<ApplicationUser>>();
         var lead = users.Users.AsNoTracking().Single(u => u.Email == "lead@plant.local");
-        Assert.True(users.CheckPasswordAsync(lead, "Lead@1234").Result);
+        Assert.True(await users.CheckPasswordAsync(lead, "Lead@1234"));
 
         page.FindAll(".rz-data-row button.rz-danger")[1].Click();
         Dialogs.WaitForAssertion(() => Click(Dialogs, "Ok"));
