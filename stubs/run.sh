@@ -9,7 +9,7 @@ cd "$(dirname "$0")/.."
 mkdir -p run
 [ -f run/scada.db ] || python3 -c "import sqlite3; sqlite3.connect('run/scada.db').executescript(open('stubs/schema.sqlite.sql').read())"
 
-/usr/bin/python3 -c "import aiosmtpd, pymodbus" 2>/dev/null || apt-get install -y python3-aiosmtpd python3-pymodbus
+/usr/bin/python3 -c "import aiosmtpd, pymodbus" 2>/dev/null || { apt-get update -qq && apt-get install -y python3-aiosmtpd python3-pymodbus; }
 /usr/bin/python3 -m aiosmtpd -n -l 127.0.0.1:2525 &
 /usr/bin/python3 stubs/sim7600.py /tmp/sim7600 &
 /usr/bin/python3 stubs/modbus_device.py 5020 --holding 215 400 --input 1234 &
