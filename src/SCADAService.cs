@@ -43,6 +43,17 @@ namespace SCADAWEB
         /// </summary>
         public void Reset() => Context.ChangeTracker.Entries().Where(e => e.Entity != null).ToList().ForEach(e => e.State = EntityState.Detached);
 
+        /// <summary>
+        /// A list page's export filter: the grid's column filter and the search box's text over the
+        /// given columns. An export URL carries no filter parameters, so the text goes in as a quoted
+        /// literal, with its backslashes and quotes escaped.
+        /// </summary>
+        public static string ExportFilter(string gridFilter, string search, params string[] columns)
+        {
+            var text = $"\"{search.Replace("\\", "\\\\").Replace("\"", "\\\"")}\"";
+            return $"({(string.IsNullOrEmpty(gridFilter) ? "true" : gridFilter)}) and ({string.Join(" || ", columns.Select(c => $"{c}.Contains({text})"))})";
+        }
+
         public static void ApplyQuery<T>(ref IQueryable<T> items, Radzen.Query query = null)
         {
             if (query != null)

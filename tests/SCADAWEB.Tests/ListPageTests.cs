@@ -48,9 +48,13 @@ public class ListPageTests : PageTest
         EditFirstRow(page, ("Value", "8"));
         var context = Service<SCADAContext>();
         page.WaitForAssertion(() => Assert.Equal(8m, context.ScadaDeviceLogs.AsNoTracking().Single(d => d.DeviceName == "Chiller").Value));
+        // The export holds what the search leaves, too.
+        var rows = await FilterAndExport(page, "", "Excel");
+        Assert.Equal(new[] { "2", "Chiller", "Plant B", "8" }, rows[1][..4]);
+        Assert.Equal(2, rows.Count);
 
         Search(page, "", 2);
-        var rows = await FilterAndExport(page, "2", "Excel");
+        rows = await FilterAndExport(page, "2", "Excel");
         Assert.Equal(new[] { "LogId", "DeviceName", "Location", "Value", "LoggedAt" }, rows[0]);
         Assert.Equal(new[] { "2", "Chiller", "Plant B", "8" }, rows[1][..4]);
         Assert.Equal(2, rows.Count);

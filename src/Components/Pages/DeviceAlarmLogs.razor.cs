@@ -62,7 +62,7 @@ namespace SCADAWEB.Components.Pages
         {
             var query = new Query
             {
-                Filter = $"{(string.IsNullOrEmpty(grid0.Query.Filter) ? "true" : grid0.Query.Filter)}",
+                Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "DeviceName", "Location", "AlarmType"),
                 OrderBy = $"{grid0.Query.OrderBy}",
                 Expand = "",
                 Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !string.IsNullOrEmpty(c.Property)).Select(c => c.Property))

@@ -152,7 +152,7 @@ Filter = $@"i => i.DeviceName.Contains(@0) || i.Location.Contains(@0) || i.Ipadd
             {
                 await SCADAService.ExportDeviceConfigsToCSV(new Query
                 {
-                    Filter = $"{(string.IsNullOrEmpty(grid0.Query.Filter) ? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "DeviceName", "Location", "Ipaddress", "RegisterType", "DataType", "ParameterName", "Unit"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection
@@ -165,7 +165,7 @@ Filter = $@"i => i.DeviceName.Contains(@0) || i.Location.Contains(@0) || i.Ipadd
             {
                 await SCADAService.ExportDeviceConfigsToExcel(new Query
                 {
-                    Filter = $"{(string.IsNullOrEmpty(grid0.Query.Filter) ? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "DeviceName", "Location", "Ipaddress", "RegisterType", "DataType", "ParameterName", "Unit"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection

@@ -123,7 +123,7 @@ namespace SCADAWEB.Components.Pages
             {
                 await SCADASettingsService.ExportPortSettingsToCSV(new Query
                 {
-                    Filter = $@"{(string.IsNullOrEmpty(grid0.Query.Filter) ? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "Sim7600ComPort", "TestMobileNumber"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !string.IsNullOrEmpty(c.Property)).Select(c => c.Property.Contains(".") ? c.Property + " as " + c.Property.Replace(".", "") : c.Property))
@@ -136,7 +136,7 @@ namespace SCADAWEB.Components.Pages
             {
                 await SCADASettingsService.ExportPortSettingsToExcel(new Query
                 {
-                    Filter = $@"{(string.IsNullOrEmpty(grid0.Query.Filter) ? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "Sim7600ComPort", "TestMobileNumber"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !string.IsNullOrEmpty(c.Property)).Select(c => c.Property.Contains(".") ? c.Property + " as " + c.Property.Replace(".", "") : c.Property))

@@ -130,11 +130,11 @@ namespace SCADAWEB.Components.Pages
             // button is clicked without picking an item.
             if (args?.Value == "csv")
             {
-                // The export repeats the grid's current filter and sort, so the file holds what
-                // the user is viewing across all pages, not only the visible page.
+                // The export repeats the grid's current filter, the search text and the sort, so
+                // the file holds what the user is viewing across all pages, not only the visible page.
                 await SCADAService.ExportScadaDeviceLogsToCSV(new Query
                 { 
-                    Filter = $@"{(string.IsNullOrEmpty(grid0.Query.Filter)? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "DeviceName", "Location"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !string.IsNullOrEmpty(c.Property)).Select(c => c.Property.Contains(".") ? c.Property + " as " + c.Property.Replace(".", "") : c.Property))
@@ -147,7 +147,7 @@ namespace SCADAWEB.Components.Pages
             {
                 await SCADAService.ExportScadaDeviceLogsToExcel(new Query
                 { 
-                    Filter = $@"{(string.IsNullOrEmpty(grid0.Query.Filter)? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "DeviceName", "Location"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !string.IsNullOrEmpty(c.Property)).Select(c => c.Property.Contains(".") ? c.Property + " as " + c.Property.Replace(".", "") : c.Property))

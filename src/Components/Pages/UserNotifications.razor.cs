@@ -146,7 +146,7 @@ namespace SCADAWEB.Components.Pages
             {
                 await UserNotificationsService.ExportUserNotificationsToCSV(new Query
                 {
-                    Filter = $@"{(string.IsNullOrEmpty(grid0.Query.Filter) ? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "EmpId", "EmpName", "MobilePhone", "Email", "UserRole", "Department"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !string.IsNullOrEmpty(c.Property)).Select(c => c.Property.Contains(".") ? c.Property + " as " + c.Property.Replace(".", "") : c.Property))
@@ -159,7 +159,7 @@ namespace SCADAWEB.Components.Pages
             {
                 await UserNotificationsService.ExportUserNotificationsToExcel(new Query
                 {
-                    Filter = $@"{(string.IsNullOrEmpty(grid0.Query.Filter) ? "true" : grid0.Query.Filter)}",
+                    Filter = SCADAService.ExportFilter(grid0.Query.Filter, search, "EmpId", "EmpName", "MobilePhone", "Email", "UserRole", "Department"),
                     OrderBy = $"{grid0.Query.OrderBy}",
                     Expand = "",
                     Select = string.Join(",", grid0.ColumnsCollection.Where(c => c.GetVisible() && !string.IsNullOrEmpty(c.Property)).Select(c => c.Property.Contains(".") ? c.Property + " as " + c.Property.Replace(".", "") : c.Property))
