@@ -79,6 +79,13 @@ namespace SCADAWEB.Services
 
             response = port.ReadExisting();
 
+            // The modem answers a sent message with "+CMGS: <reference>"; ERROR, or no reply when
+            // it gave no prompt for the body, means that nothing was sent.
+            if (!response.Contains("+CMGS:"))
+            {
+                throw new InvalidOperationException($"The modem did not send the SMS: {response.Trim()}");
+            }
+
             // Deletes message index 1 from modem storage after sending.
             port.WriteLine("AT+CMGD=1");
             await Task.Delay(1000);

@@ -39,12 +39,14 @@ public sealed class ModemPort : IDisposable
     {
         var received = new StringBuilder();
         var buffer = new byte[256];
-        while (!received.ToString().EndsWith(last))
+        while (!received.ToString().EndsWith(last, StringComparison.Ordinal))
         {
             received.Append(Encoding.ASCII.GetString(buffer, 0, master.Read(buffer)));
         }
         return received.ToString();
     });
+
+    public void Reply(string text) => master.Write(Encoding.ASCII.GetBytes(text));
 
     public void Dispose()
     {
@@ -75,11 +77,32 @@ public class ModemSmsTests : ModemTest
     [Fact]
     public async Task TestSmsSendsTheAtSequenceWithTheNumberStrippedToDigitsAndPlus()
     {
-        var received = Port.ReceiveUntil("AT+CMGD=1\r\n");
+        var received = Port.ReceiveUntil("\u001a");
 
-        await Modem.SendSmsAsync("+91 (98) 765-4321\";ATH", "SCADA TEST SMS");
+        var sending = Modem.SendSmsAsync("+91 (98) 765-4321\";ATH", "SCADA TEST SMS");
 
-        Assert.Equal("AT\r\nAT+CMGF=1\r\nAT+CMGS=\"+91987654321\"\r\nSCADA TEST SMS\u001aAT+CMGD=1\r\n", await received);
+        Assert.Equal("AT\r\nAT+CMGF=1\r\nAT+CMGS=\"+91987654321\"\r\nSCADA TEST SMS\u001a", await received);
+        var deleted = Port.ReceiveUntil("AT+CMGD=1\r\n");
+        Port.Reply("\r\n+CMGS: 7\r\n\r\nOK\r\n");
+        await sending;
+        Assert.Equal("AT+CMGD=1\r\n", await deleted);
+    }
+}
+
+public class ModemSmsRejectedTests : ModemTest
+{
+    public ModemSmsRejectedTests(ScadaFactory factory) : base(factory) { }
+
+    [Fact]
+    public async Task TestSmsFailsWhenTheModemRejectsTheSendCommand()
+    {
+        var command = Port.ReceiveUntil("\"\r\n");
+
+        var sending = Modem.SendSmsAsync("+91", "SCADA TEST SMS");
+
+        await command;
+        Port.Reply("\r\nERROR\r\n");
+        await Assert.ThrowsAsync<InvalidOperationException>(() => sending);
     }
 }
 
