@@ -40,6 +40,7 @@ namespace SCADAWEB.Components.Pages
         protected async Task EditRow(DataGridRowMouseEventArgs<DeviceAlarmLog> args)
         {
             await DialogService.OpenAsync<EditDeviceAlarmLog>("Edit DeviceAlarmLog", new Dictionary<string, object> { { "LogId", args.Data.LogId } });
+            await grid0.Reload();
         }
 
         protected async Task GridDeleteButtonClick(DeviceAlarmLog deviceAlarmLog)

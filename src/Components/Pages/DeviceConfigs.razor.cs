@@ -95,8 +95,9 @@ Filter = $@"i => i.DeviceName.Contains(@0) || i.Location.Contains(@0) || i.Ipadd
         protected async Task EditRow(DataGridRowMouseEventArgs<SCADAWEB.Models.SCADA.DeviceConfig> args)
         {
             // Only the key is passed, so the edit dialog loads its own copy of the record. The
-            // grid is not reloaded afterwards here.
+            // grid is reloaded afterwards, as after an add.
             await DialogService.OpenAsync<EditDeviceConfig>("Edit DeviceConfig", new Dictionary<string, object> { {"ConfigId", args.Data.ConfigId} });
+            await grid0.Reload();
         }
 
 

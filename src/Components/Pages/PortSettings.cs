@@ -76,8 +76,8 @@ namespace SCADAWEB.Components.Pages
 
         protected async Task EditRow(DataGridRowMouseEventArgs<PortSetting> args)
         {
-            // Only the Id is passed; the edit dialog loads the record itself. Unlike the add path,
-            // the grid is not reloaded after this dialog closes.
+            // Only the Id is passed; the edit dialog loads the record itself. As on the add path,
+            // the grid is reloaded after this dialog closes.
             await DialogService.OpenAsync<EditPortSetting>("Edit PortSetting", new Dictionary<string, object>
             {
                 { "Id", args.Data.Id }
@@ -86,6 +86,7 @@ namespace SCADAWEB.Components.Pages
                 Resizable = false,
                 Draggable = false
             });
+            await grid0.Reload();
         }
 
         protected async Task GridDeleteButtonClick(MouseEventArgs args, PortSetting portSetting)

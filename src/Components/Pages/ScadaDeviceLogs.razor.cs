@@ -97,6 +97,7 @@ namespace SCADAWEB.Components.Pages
         protected async Task EditRow(DataGridRowMouseEventArgs<ScadaDeviceLog> args)
         {
             await DialogService.OpenAsync<EditScadaDeviceLog>("Edit ScadaDeviceLog", new Dictionary<string, object> { {"LogId", args.Data.LogId} });
+            await grid0.Reload();
         }
 
         protected async Task GridDeleteButtonClick(MouseEventArgs args, ScadaDeviceLog scadaDeviceLog)

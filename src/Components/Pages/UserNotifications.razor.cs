@@ -101,9 +101,10 @@ namespace SCADAWEB.Components.Pages
 
         protected async Task EditRow(DataGridRowMouseEventArgs<SCADAWEB.Models.UserNotifications.UserNotification> args)
         {
-            // Passes only the Id, so the edit dialog loads the record itself. The page does not
-            // reload after the dialog closes.
+            // Passes only the Id, so the edit dialog loads the record itself. The grid reloads
+            // after the dialog closes.
             await DialogService.OpenAsync<EditUserNotification>("Edit UserNotification", new Dictionary<string, object> { {"Id", args.Data.Id} }, new DialogOptions() { Resizable = false, Draggable = false });
+            await grid0.Reload();
         }
 
         protected async Task GridDeleteButtonClick(MouseEventArgs args, SCADAWEB.Models.UserNotifications.UserNotification userNotification)
