@@ -18,24 +18,23 @@ namespace SCADAWEB.Components.Pages
     using SCADAWEB.Models.SCADA;
     using SCADAWEB.Services;
 
-    [Microsoft.AspNetCore.Components.RouteAttribute("/add-port-setting")]
-    [Microsoft.AspNetCore.Components.LayoutAttribute(typeof(MainLayout))]
-    [Microsoft.AspNetCore.Authorization.AuthorizeAttribute]
-    public class AddPortSetting : Microsoft.AspNetCore.Components.ComponentBase
+    [Route("/add-port-setting")]
+    [Layout(typeof(MainLayout))]
+    [Microsoft.AspNetCore.Authorization.Authorize]
+    public class AddPortSetting : ComponentBase
     {
         protected bool errorVisible;
         protected SCADAWEB.Models.SCADASettings.PortSetting portSetting;
 
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] protected IJSRuntime JSRuntime { get; set; } = default!;
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] protected NavigationManager NavigationManager { get; set; } = default!;
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] protected DialogService DialogService { get; set; } = default!;
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] protected TooltipService TooltipService { get; set; } = default!;
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] protected ContextMenuService ContextMenuService { get; set; } = default!;
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] protected NotificationService NotificationService { get; set; } = default!;
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] public SCADASettingsService SCADASettingsService { get; set; } = default!;
-        [global::Microsoft.AspNetCore.Components.InjectAttribute] protected SecurityService Security { get; set; } = default!;
+        [Inject] protected IJSRuntime JSRuntime { get; set; } = default!;
+        [Inject] protected NavigationManager NavigationManager { get; set; } = default!;
+        [Inject] protected DialogService DialogService { get; set; } = default!;
+        [Inject] protected TooltipService TooltipService { get; set; } = default!;
+        [Inject] protected ContextMenuService ContextMenuService { get; set; } = default!;
+        [Inject] protected NotificationService NotificationService { get; set; } = default!;
+        [Inject] public SCADASettingsService SCADASettingsService { get; set; } = default!;
+        [Inject] protected SecurityService Security { get; set; } = default!;
 
-        #pragma warning disable 1998
         protected override async Task OnInitializedAsync()
         {
             portSetting = new SCADAWEB.Models.SCADASettings.PortSetting();
@@ -59,203 +58,202 @@ namespace SCADAWEB.Components.Pages
             DialogService.Close(null);
         }
 
-        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
+        protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder builder)
         {
-            __builder.OpenComponent<Microsoft.AspNetCore.Components.Web.PageTitle>(0);
-            __builder.AddAttribute(1, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.AddContent(2, "Add PortSetting");
+            builder.OpenComponent<PageTitle>(0);
+            builder.AddAttribute(1, "ChildContent", (RenderFragment)((titleBuilder) => {
+                titleBuilder.AddContent(2, "Add PortSetting");
             }
             ));
-            __builder.CloseComponent();
-            __builder.AddMarkupContent(3, "\r\n    ");
-            __builder.OpenComponent<Radzen.Blazor.RadzenColumn>(4);
-            __builder.AddComponentParameter(5, "SizeMD", (object?)(12));
-            __builder.AddAttribute(6, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder2) => {
-                __builder2.OpenComponent<Radzen.Blazor.RadzenAlert>(7);
-                __builder2.AddComponentParameter(8, "Shade", (object?)(Radzen.Shade.Lighter));
-                __builder2.AddComponentParameter(9, "Variant", (object?)(Radzen.Variant.Flat));
-                __builder2.AddComponentParameter(10, "Size", (object?)(Radzen.AlertSize.Small));
-                __builder2.AddComponentParameter(11, "AlertStyle", (object?)(Radzen.AlertStyle.Danger));
-                __builder2.AddComponentParameter(12, "Visible", (object?)(errorVisible));
-                __builder2.AddAttribute(13, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder3) => {
-                    __builder3.AddContent(14, "Cannot save PortSetting");
+            builder.CloseComponent();
+            builder.AddMarkupContent(3, "\r\n    ");
+            builder.OpenComponent<RadzenColumn>(4);
+            builder.AddComponentParameter(5, "SizeMD", 12);
+            builder.AddAttribute(6, "ChildContent", (RenderFragment)((columnBuilder) => {
+                columnBuilder.OpenComponent<RadzenAlert>(7);
+                columnBuilder.AddComponentParameter(8, "Shade", Shade.Lighter);
+                columnBuilder.AddComponentParameter(9, "Variant", Variant.Flat);
+                columnBuilder.AddComponentParameter(10, "Size", AlertSize.Small);
+                columnBuilder.AddComponentParameter(11, "AlertStyle", AlertStyle.Danger);
+                columnBuilder.AddComponentParameter(12, "Visible", errorVisible);
+                columnBuilder.AddAttribute(13, "ChildContent", (RenderFragment)((alertBuilder) => {
+                    alertBuilder.AddContent(14, "Cannot save PortSetting");
                 }
                 ));
-                __builder2.CloseComponent();
-                __builder2.AddMarkupContent(15, "\r\n        ");
-                __builder2.OpenComponent<Radzen.Blazor.RadzenTemplateForm<SCADAWEB.Models.SCADASettings.PortSetting>>(16);
-                __builder2.AddComponentParameter(17, "Data", (object?)(portSetting));
-                __builder2.AddComponentParameter(18, "Visible", (object?)(portSetting != null));
-                __builder2.AddComponentParameter(19, "Submit", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<SCADAWEB.Models.SCADASettings.PortSetting>(this, FormSubmit)));
-                __builder2.AddAttribute(20, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment<Microsoft.AspNetCore.Components.Forms.EditContext>)((context) => (__builder3) => {
-                    __builder3.OpenComponent<Radzen.Blazor.RadzenStack>(21);
-                    __builder3.AddAttribute(22, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenFormField>(23);
-                        __builder4.AddComponentParameter(24, "Text", "Sim7600 Com Port");
-                        __builder4.AddComponentParameter(25, "Variant", (object?)(Radzen.Variant.Text));
-                        __builder4.AddAttribute(26, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenTextBox>(27);
-                            __builder5.AddComponentParameter(28, "Style", "display: block; width: 100%");
-                            __builder5.AddComponentParameter(29, "Name", "Sim7600ComPort");
-                            __builder5.AddComponentParameter(30, "MaxLength", (object?)((long)50));
-                            __builder5.AddComponentParameter(31, "Value", (object?)(portSetting.Sim7600ComPort));
-                            __builder5.AddComponentParameter(32, "ValueChanged", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.EventCallback.Factory.CreateInferred(this, __value => portSetting.Sim7600ComPort = __value, portSetting.Sim7600ComPort))));
-                            __builder5.AddComponentParameter(33, "ValueExpression", (object?)((System.Linq.Expressions.Expression<System.Func<string>>)(() => portSetting.Sim7600ComPort)));
-                            __builder5.CloseComponent();
+                columnBuilder.CloseComponent();
+                columnBuilder.AddMarkupContent(15, "\r\n        ");
+                columnBuilder.OpenComponent<RadzenTemplateForm<SCADAWEB.Models.SCADASettings.PortSetting>>(16);
+                columnBuilder.AddComponentParameter(17, "Data", portSetting);
+                columnBuilder.AddComponentParameter(18, "Visible", portSetting != null);
+                columnBuilder.AddComponentParameter(19, "Submit", EventCallback.Factory.Create<SCADAWEB.Models.SCADASettings.PortSetting>(this, FormSubmit));
+                columnBuilder.AddAttribute(20, "ChildContent", (RenderFragment<EditContext>)((context) => (formBuilder) => {
+                    formBuilder.OpenComponent<RadzenStack>(21);
+                    formBuilder.AddAttribute(22, "ChildContent", (RenderFragment)((stackBuilder) => {
+                        stackBuilder.OpenComponent<RadzenFormField>(23);
+                        stackBuilder.AddComponentParameter(24, "Text", "Sim7600 Com Port");
+                        stackBuilder.AddComponentParameter(25, "Variant", Variant.Text);
+                        stackBuilder.AddAttribute(26, "ChildContent", (RenderFragment)((fieldBuilder) => {
+                            fieldBuilder.OpenComponent<RadzenTextBox>(27);
+                            fieldBuilder.AddComponentParameter(28, "Style", "display: block; width: 100%");
+                            fieldBuilder.AddComponentParameter(29, "Name", "Sim7600ComPort");
+                            fieldBuilder.AddComponentParameter(30, "MaxLength", (long)50);
+                            fieldBuilder.AddComponentParameter(31, "Value", portSetting.Sim7600ComPort);
+                            fieldBuilder.AddComponentParameter(32, "ValueChanged", EventCallback.Factory.Create<string>(this, value => portSetting.Sim7600ComPort = value));
+                            fieldBuilder.AddComponentParameter(33, "ValueExpression", (System.Linq.Expressions.Expression<System.Func<string>>)(() => portSetting.Sim7600ComPort));
+                            fieldBuilder.CloseComponent();
                         }
                         ));
-                        __builder4.AddAttribute(34, "Helper", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenRequiredValidator>(35);
-                            __builder5.AddComponentParameter(36, "Component", "Sim7600ComPort");
-                            __builder5.AddComponentParameter(37, "Text", "Sim7600ComPort is required");
-                            __builder5.CloseComponent();
+                        stackBuilder.AddAttribute(34, "Helper", (RenderFragment)((helperBuilder) => {
+                            helperBuilder.OpenComponent<RadzenRequiredValidator>(35);
+                            helperBuilder.AddComponentParameter(36, "Component", "Sim7600ComPort");
+                            helperBuilder.AddComponentParameter(37, "Text", "Sim7600ComPort is required");
+                            helperBuilder.CloseComponent();
                         }
                         ));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(38, "\r\n            ");
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenFormField>(39);
-                        __builder4.AddComponentParameter(40, "Text", "Baud Rate");
-                        __builder4.AddComponentParameter(41, "Variant", (object?)(Radzen.Variant.Text));
-                        __builder4.AddAttribute(42, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenNumeric<int>>(43);
-                            __builder5.AddComponentParameter(44, "Style", "display: block; width: 100%");
-                            __builder5.AddComponentParameter(45, "Name", "BaudRate");
-                            __builder5.AddComponentParameter(46, "Value", (object?)(portSetting.BaudRate));
-                            __builder5.AddComponentParameter(47, "ValueChanged", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Int32>(this, Microsoft.AspNetCore.Components.EventCallback.Factory.CreateInferred(this, __value => portSetting.BaudRate = __value, portSetting.BaudRate))));
-                            __builder5.AddComponentParameter(48, "ValueExpression", (object?)((System.Linq.Expressions.Expression<System.Func<int>>)(() => portSetting.BaudRate)));
-                            __builder5.CloseComponent();
+                        stackBuilder.CloseComponent();
+                        stackBuilder.AddMarkupContent(38, "\r\n            ");
+                        stackBuilder.OpenComponent<RadzenFormField>(39);
+                        stackBuilder.AddComponentParameter(40, "Text", "Baud Rate");
+                        stackBuilder.AddComponentParameter(41, "Variant", Variant.Text);
+                        stackBuilder.AddAttribute(42, "ChildContent", (RenderFragment)((fieldBuilder) => {
+                            fieldBuilder.OpenComponent<RadzenNumeric<int>>(43);
+                            fieldBuilder.AddComponentParameter(44, "Style", "display: block; width: 100%");
+                            fieldBuilder.AddComponentParameter(45, "Name", "BaudRate");
+                            fieldBuilder.AddComponentParameter(46, "Value", portSetting.BaudRate);
+                            fieldBuilder.AddComponentParameter(47, "ValueChanged", EventCallback.Factory.Create<int>(this, value => portSetting.BaudRate = value));
+                            fieldBuilder.AddComponentParameter(48, "ValueExpression", (System.Linq.Expressions.Expression<System.Func<int>>)(() => portSetting.BaudRate));
+                            fieldBuilder.CloseComponent();
                         }
                         ));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(49, "\r\n            ");
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenRow>(50);
-                        __builder4.AddComponentParameter(51, "Style", "margin-bottom: 1rem");
-                        __builder4.AddAttribute(52, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenColumn>(53);
-                            __builder5.AddComponentParameter(54, "SizeMD", (object?)(3));
-                            __builder5.AddAttribute(55, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
-                                __builder6.OpenComponent<Radzen.Blazor.RadzenLabel>(56);
-                                __builder6.AddComponentParameter(57, "Text", "Sms Enabled");
-                                __builder6.AddComponentParameter(58, "Component", "SmsEnabled");
-                                __builder6.AddComponentParameter(59, "Style", "width: 100%");
-                                __builder6.CloseComponent();
+                        stackBuilder.CloseComponent();
+                        stackBuilder.AddMarkupContent(49, "\r\n            ");
+                        stackBuilder.OpenComponent<RadzenRow>(50);
+                        stackBuilder.AddComponentParameter(51, "Style", "margin-bottom: 1rem");
+                        stackBuilder.AddAttribute(52, "ChildContent", (RenderFragment)((rowBuilder) => {
+                            rowBuilder.OpenComponent<RadzenColumn>(53);
+                            rowBuilder.AddComponentParameter(54, "SizeMD", 3);
+                            rowBuilder.AddAttribute(55, "ChildContent", (RenderFragment)((labelColumnBuilder) => {
+                                labelColumnBuilder.OpenComponent<RadzenLabel>(56);
+                                labelColumnBuilder.AddComponentParameter(57, "Text", "Sms Enabled");
+                                labelColumnBuilder.AddComponentParameter(58, "Component", "SmsEnabled");
+                                labelColumnBuilder.AddComponentParameter(59, "Style", "width: 100%");
+                                labelColumnBuilder.CloseComponent();
                             }
                             ));
-                            __builder5.CloseComponent();
-                            __builder5.AddMarkupContent(60, "\r\n                ");
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenColumn>(61);
-                            __builder5.AddComponentParameter(62, "SizeMD", (object?)(9));
-                            __builder5.AddAttribute(63, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
-                                __builder6.OpenComponent<Radzen.Blazor.RadzenCheckBox<bool>>(64);
-                                __builder6.AddComponentParameter(65, "Name", "SmsEnabled");
-                                __builder6.AddComponentParameter(66, "Value", (object?)(portSetting.SmsEnabled));
-                                __builder6.AddComponentParameter(67, "ValueChanged", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.EventCallback.Factory.CreateInferred(this, __value => portSetting.SmsEnabled = __value, portSetting.SmsEnabled))));
-                                __builder6.AddComponentParameter(68, "ValueExpression", (object?)((System.Linq.Expressions.Expression<System.Func<bool>>)(() => portSetting.SmsEnabled)));
-                                __builder6.CloseComponent();
+                            rowBuilder.CloseComponent();
+                            rowBuilder.AddMarkupContent(60, "\r\n                ");
+                            rowBuilder.OpenComponent<RadzenColumn>(61);
+                            rowBuilder.AddComponentParameter(62, "SizeMD", 9);
+                            rowBuilder.AddAttribute(63, "ChildContent", (RenderFragment)((inputColumnBuilder) => {
+                                inputColumnBuilder.OpenComponent<RadzenCheckBox<bool>>(64);
+                                inputColumnBuilder.AddComponentParameter(65, "Name", "SmsEnabled");
+                                inputColumnBuilder.AddComponentParameter(66, "Value", portSetting.SmsEnabled);
+                                inputColumnBuilder.AddComponentParameter(67, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => portSetting.SmsEnabled = value));
+                                inputColumnBuilder.AddComponentParameter(68, "ValueExpression", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => portSetting.SmsEnabled));
+                                inputColumnBuilder.CloseComponent();
                             }
                             ));
-                            __builder5.CloseComponent();
+                            rowBuilder.CloseComponent();
                         }
                         ));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(69, "\r\n            ");
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenRow>(70);
-                        __builder4.AddComponentParameter(71, "Style", "margin-bottom: 1rem");
-                        __builder4.AddAttribute(72, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenColumn>(73);
-                            __builder5.AddComponentParameter(74, "SizeMD", (object?)(3));
-                            __builder5.AddAttribute(75, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
-                                __builder6.OpenComponent<Radzen.Blazor.RadzenLabel>(76);
-                                __builder6.AddComponentParameter(77, "Text", "Call Enabled");
-                                __builder6.AddComponentParameter(78, "Component", "CallEnabled");
-                                __builder6.AddComponentParameter(79, "Style", "width: 100%");
-                                __builder6.CloseComponent();
+                        stackBuilder.CloseComponent();
+                        stackBuilder.AddMarkupContent(69, "\r\n            ");
+                        stackBuilder.OpenComponent<RadzenRow>(70);
+                        stackBuilder.AddComponentParameter(71, "Style", "margin-bottom: 1rem");
+                        stackBuilder.AddAttribute(72, "ChildContent", (RenderFragment)((rowBuilder) => {
+                            rowBuilder.OpenComponent<RadzenColumn>(73);
+                            rowBuilder.AddComponentParameter(74, "SizeMD", 3);
+                            rowBuilder.AddAttribute(75, "ChildContent", (RenderFragment)((labelColumnBuilder) => {
+                                labelColumnBuilder.OpenComponent<RadzenLabel>(76);
+                                labelColumnBuilder.AddComponentParameter(77, "Text", "Call Enabled");
+                                labelColumnBuilder.AddComponentParameter(78, "Component", "CallEnabled");
+                                labelColumnBuilder.AddComponentParameter(79, "Style", "width: 100%");
+                                labelColumnBuilder.CloseComponent();
                             }
                             ));
-                            __builder5.CloseComponent();
-                            __builder5.AddMarkupContent(80, "\r\n                ");
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenColumn>(81);
-                            __builder5.AddComponentParameter(82, "SizeMD", (object?)(9));
-                            __builder5.AddAttribute(83, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder6) => {
-                                __builder6.OpenComponent<Radzen.Blazor.RadzenCheckBox<bool>>(84);
-                                __builder6.AddComponentParameter(85, "Name", "CallEnabled");
-                                __builder6.AddComponentParameter(86, "Value", (object?)(portSetting.CallEnabled));
-                                __builder6.AddComponentParameter(87, "ValueChanged", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.Boolean>(this, Microsoft.AspNetCore.Components.EventCallback.Factory.CreateInferred(this, __value => portSetting.CallEnabled = __value, portSetting.CallEnabled))));
-                                __builder6.AddComponentParameter(88, "ValueExpression", (object?)((System.Linq.Expressions.Expression<System.Func<bool>>)(() => portSetting.CallEnabled)));
-                                __builder6.CloseComponent();
+                            rowBuilder.CloseComponent();
+                            rowBuilder.AddMarkupContent(80, "\r\n                ");
+                            rowBuilder.OpenComponent<RadzenColumn>(81);
+                            rowBuilder.AddComponentParameter(82, "SizeMD", 9);
+                            rowBuilder.AddAttribute(83, "ChildContent", (RenderFragment)((inputColumnBuilder) => {
+                                inputColumnBuilder.OpenComponent<RadzenCheckBox<bool>>(84);
+                                inputColumnBuilder.AddComponentParameter(85, "Name", "CallEnabled");
+                                inputColumnBuilder.AddComponentParameter(86, "Value", portSetting.CallEnabled);
+                                inputColumnBuilder.AddComponentParameter(87, "ValueChanged", EventCallback.Factory.Create<bool>(this, value => portSetting.CallEnabled = value));
+                                inputColumnBuilder.AddComponentParameter(88, "ValueExpression", (System.Linq.Expressions.Expression<System.Func<bool>>)(() => portSetting.CallEnabled));
+                                inputColumnBuilder.CloseComponent();
                             }
                             ));
-                            __builder5.CloseComponent();
+                            rowBuilder.CloseComponent();
                         }
                         ));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(89, "\r\n            ");
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenFormField>(90);
-                        __builder4.AddComponentParameter(91, "Text", "Test Mobile Number");
-                        __builder4.AddComponentParameter(92, "Variant", (object?)(Radzen.Variant.Text));
-                        __builder4.AddAttribute(93, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenTextBox>(94);
-                            __builder5.AddComponentParameter(95, "Style", "display: block; width: 100%");
-                            __builder5.AddComponentParameter(96, "Name", "TestMobileNumber");
-                            __builder5.AddComponentParameter(97, "MaxLength", (object?)((long)20));
-                            __builder5.AddComponentParameter(98, "Value", (object?)(portSetting.TestMobileNumber));
-                            __builder5.AddComponentParameter(99, "ValueChanged", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.String>(this, Microsoft.AspNetCore.Components.EventCallback.Factory.CreateInferred(this, __value => portSetting.TestMobileNumber = __value, portSetting.TestMobileNumber))));
-                            __builder5.AddComponentParameter(100, "ValueExpression", (object?)((System.Linq.Expressions.Expression<System.Func<string>>)(() => portSetting.TestMobileNumber)));
-                            __builder5.CloseComponent();
+                        stackBuilder.CloseComponent();
+                        stackBuilder.AddMarkupContent(89, "\r\n            ");
+                        stackBuilder.OpenComponent<RadzenFormField>(90);
+                        stackBuilder.AddComponentParameter(91, "Text", "Test Mobile Number");
+                        stackBuilder.AddComponentParameter(92, "Variant", Variant.Text);
+                        stackBuilder.AddAttribute(93, "ChildContent", (RenderFragment)((fieldBuilder) => {
+                            fieldBuilder.OpenComponent<RadzenTextBox>(94);
+                            fieldBuilder.AddComponentParameter(95, "Style", "display: block; width: 100%");
+                            fieldBuilder.AddComponentParameter(96, "Name", "TestMobileNumber");
+                            fieldBuilder.AddComponentParameter(97, "MaxLength", (long)20);
+                            fieldBuilder.AddComponentParameter(98, "Value", portSetting.TestMobileNumber);
+                            fieldBuilder.AddComponentParameter(99, "ValueChanged", EventCallback.Factory.Create<string>(this, value => portSetting.TestMobileNumber = value));
+                            fieldBuilder.AddComponentParameter(100, "ValueExpression", (System.Linq.Expressions.Expression<System.Func<string>>)(() => portSetting.TestMobileNumber));
+                            fieldBuilder.CloseComponent();
                         }
                         ));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(101, "\r\n            ");
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenFormField>(102);
-                        __builder4.AddComponentParameter(103, "Text", "Modified On");
-                        __builder4.AddComponentParameter(104, "Variant", (object?)(Radzen.Variant.Text));
-                        __builder4.AddAttribute(105, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder5) => {
-                            __builder5.OpenComponent<Radzen.Blazor.RadzenDatePicker<System.DateTime>>(106);
-                            __builder5.AddComponentParameter(107, "DateFormat", "dd/MM/yyyy");
-                            __builder5.AddComponentParameter(108, "Style", "display: block; width: 100%");
-                            __builder5.AddComponentParameter(109, "Name", "ModifiedOn");
-                            __builder5.AddComponentParameter(110, "Value", (object?)(portSetting.ModifiedOn));
-                            __builder5.AddComponentParameter(111, "ValueChanged", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<System.DateTime>(this, Microsoft.AspNetCore.Components.EventCallback.Factory.CreateInferred(this, __value => portSetting.ModifiedOn = __value, portSetting.ModifiedOn))));
-                            __builder5.AddComponentParameter(112, "ValueExpression", (object?)((System.Linq.Expressions.Expression<System.Func<System.DateTime>>)(() => portSetting.ModifiedOn)));
-                            __builder5.CloseComponent();
+                        stackBuilder.CloseComponent();
+                        stackBuilder.AddMarkupContent(101, "\r\n            ");
+                        stackBuilder.OpenComponent<RadzenFormField>(102);
+                        stackBuilder.AddComponentParameter(103, "Text", "Modified On");
+                        stackBuilder.AddComponentParameter(104, "Variant", Variant.Text);
+                        stackBuilder.AddAttribute(105, "ChildContent", (RenderFragment)((fieldBuilder) => {
+                            fieldBuilder.OpenComponent<RadzenDatePicker<System.DateTime>>(106);
+                            fieldBuilder.AddComponentParameter(107, "DateFormat", "dd/MM/yyyy");
+                            fieldBuilder.AddComponentParameter(108, "Style", "display: block; width: 100%");
+                            fieldBuilder.AddComponentParameter(109, "Name", "ModifiedOn");
+                            fieldBuilder.AddComponentParameter(110, "Value", portSetting.ModifiedOn);
+                            fieldBuilder.AddComponentParameter(111, "ValueChanged", EventCallback.Factory.Create<System.DateTime>(this, value => portSetting.ModifiedOn = value));
+                            fieldBuilder.AddComponentParameter(112, "ValueExpression", (System.Linq.Expressions.Expression<System.Func<System.DateTime>>)(() => portSetting.ModifiedOn));
+                            fieldBuilder.CloseComponent();
                         }
                         ));
-                        __builder4.CloseComponent();
+                        stackBuilder.CloseComponent();
                     }
                     ));
-                    __builder3.CloseComponent();
-                    __builder3.AddMarkupContent(113, "\r\n          ");
-                    __builder3.OpenComponent<Radzen.Blazor.RadzenStack>(114);
-                    __builder3.AddComponentParameter(115, "Style", "margin-top:1rem;");
-                    __builder3.AddComponentParameter(116, "Orientation", (object?)(Radzen.Orientation.Horizontal));
-                    __builder3.AddComponentParameter(117, "AlignItems", (object?)(Radzen.AlignItems.Center));
-                    __builder3.AddComponentParameter(118, "JustifyContent", (object?)(Radzen.JustifyContent.End));
-                    __builder3.AddComponentParameter(119, "Gap", "0.5rem");
-                    __builder3.AddAttribute(120, "ChildContent", (Microsoft.AspNetCore.Components.RenderFragment)((__builder4) => {
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenButton>(121);
-                        __builder4.AddComponentParameter(122, "ButtonStyle", (object?)(Radzen.ButtonStyle.Primary));
-                        __builder4.AddComponentParameter(123, "ButtonType", (object?)(Radzen.ButtonType.Submit));
-                        __builder4.AddComponentParameter(124, "Icon", "save");
-                        __builder4.AddComponentParameter(125, "Text", "Save");
-                        __builder4.AddComponentParameter(126, "Variant", (object?)(Radzen.Variant.Flat));
-                        __builder4.CloseComponent();
-                        __builder4.AddMarkupContent(127, "\r\n                    ");
-                        __builder4.OpenComponent<Radzen.Blazor.RadzenButton>(128);
-                        __builder4.AddComponentParameter(129, "ButtonStyle", (object?)(Radzen.ButtonStyle.Light));
-                        __builder4.AddComponentParameter(130, "Text", "Cancel");
-                        __builder4.AddComponentParameter(131, "Variant", (object?)(Radzen.Variant.Flat));
-                        __builder4.AddComponentParameter(132, "Click", (object?)(Microsoft.AspNetCore.Components.EventCallback.Factory.Create<Microsoft.AspNetCore.Components.Web.MouseEventArgs>(this, CancelButtonClick)));
-                        __builder4.CloseComponent();
+                    formBuilder.CloseComponent();
+                    formBuilder.AddMarkupContent(113, "\r\n          ");
+                    formBuilder.OpenComponent<RadzenStack>(114);
+                    formBuilder.AddComponentParameter(115, "Style", "margin-top:1rem;");
+                    formBuilder.AddComponentParameter(116, "Orientation", Orientation.Horizontal);
+                    formBuilder.AddComponentParameter(117, "AlignItems", AlignItems.Center);
+                    formBuilder.AddComponentParameter(118, "JustifyContent", JustifyContent.End);
+                    formBuilder.AddComponentParameter(119, "Gap", "0.5rem");
+                    formBuilder.AddAttribute(120, "ChildContent", (RenderFragment)((buttonsBuilder) => {
+                        buttonsBuilder.OpenComponent<RadzenButton>(121);
+                        buttonsBuilder.AddComponentParameter(122, "ButtonStyle", ButtonStyle.Primary);
+                        buttonsBuilder.AddComponentParameter(123, "ButtonType", ButtonType.Submit);
+                        buttonsBuilder.AddComponentParameter(124, "Icon", "save");
+                        buttonsBuilder.AddComponentParameter(125, "Text", "Save");
+                        buttonsBuilder.AddComponentParameter(126, "Variant", Variant.Flat);
+                        buttonsBuilder.CloseComponent();
+                        buttonsBuilder.AddMarkupContent(127, "\r\n                    ");
+                        buttonsBuilder.OpenComponent<RadzenButton>(128);
+                        buttonsBuilder.AddComponentParameter(129, "ButtonStyle", ButtonStyle.Light);
+                        buttonsBuilder.AddComponentParameter(130, "Text", "Cancel");
+                        buttonsBuilder.AddComponentParameter(131, "Variant", Variant.Flat);
+                        buttonsBuilder.AddComponentParameter(132, "Click", EventCallback.Factory.Create<MouseEventArgs>(this, CancelButtonClick));
+                        buttonsBuilder.CloseComponent();
                     }
                     ));
-                    __builder3.CloseComponent();
+                    formBuilder.CloseComponent();
                 }
                 ));
-                __builder2.CloseComponent();
+                columnBuilder.CloseComponent();
             }
             ));
-            __builder.CloseComponent();
+            builder.CloseComponent();
         }
-        #pragma warning restore 1998
     }
 }
