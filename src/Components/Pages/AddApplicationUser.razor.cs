@@ -253,10 +253,10 @@ namespace SCADAWEB.Components.Pages
                                 confirmHelper.OpenComponent<RadzenCompareValidator>(83);
                                 confirmHelper.AddComponentParameter(84, "Text", "Passwords must match");
                                 confirmHelper.AddComponentParameter(85, "Component", "ConfirmPassword");
-                                // Boxed to object because the validator's Value parameter is
-                                // object-typed; a null password compares as null, and the required
-                                // validators report those empty fields.
-                                confirmHelper.AddComponentParameter(86, "Value", (object)user.Password);
+                                // The validator's Value parameter is object-typed; a null password
+                                // compares as null, and the required validators report those empty
+                                // fields.
+                                confirmHelper.AddComponentParameter(86, "Value", user.Password);
                                 confirmHelper.CloseComponent();
                             }));
                             fieldsContent.CloseComponent();

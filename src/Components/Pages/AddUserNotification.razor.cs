@@ -244,7 +244,7 @@ namespace SCADAWEB.Components.Pages
                 field.AddComponentParameter(1, "DateFormat", "dd/MM/yyyy");
                 field.AddComponentParameter(2, "Style", "display: block; width: 100%");
                 field.AddComponentParameter(3, "Name", "CreatedAt");
-                field.AddComponentParameter(4, "Value", (object)userNotification.CreatedAt);
+                field.AddComponentParameter(4, "Value", userNotification.CreatedAt);
                 field.AddComponentParameter(5, "ValueChanged",
                     EventCallback.Factory.Create<DateTime>(this, value => userNotification.CreatedAt = value));
                 field.AddComponentParameter(6, "ValueExpression",

@@ -266,10 +266,9 @@ namespace SCADAWEB.Components.Pages
                             field.AddComponentParameter(88, "DateFormat", "dd/MM/yyyy");
                             field.AddComponentParameter(89, "Style", "display: block; width: 100%");
                             field.AddComponentParameter(90, "Name", "LoggedAt");
-                            // Boxed because AddComponentParameter takes object. The picker's
-                            // generic type must stay DateTime to match the ValueChanged and
-                            // ValueExpression types below.
-                            field.AddComponentParameter(91, "Value", (object)deviceAlarmLog.LoggedAt);
+                            // The picker's generic type must stay DateTime to match the
+                            // ValueChanged and ValueExpression types below.
+                            field.AddComponentParameter(91, "Value", deviceAlarmLog.LoggedAt);
                             field.AddComponentParameter(92, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => deviceAlarmLog.LoggedAt = value));
                             field.AddComponentParameter(93, "ValueExpression", (System.Linq.Expressions.Expression<Func<DateTime>>)(() => deviceAlarmLog.LoggedAt));
                             field.CloseComponent();

@@ -265,9 +265,9 @@ namespace SCADAWEB.Components.Pages
                             fieldBuilder.AddComponentParameter(112, "DateFormat", "dd/MM/yyyy");
                             fieldBuilder.AddComponentParameter(113, "Style", "display: block; width: 100%");
                             fieldBuilder.AddComponentParameter(114, "Name", "ModifiedOn");
-                            // The date picker takes its value as object, hence the cast; the typed
+                            // The date picker takes its value as object; the typed
                             // ValueChanged below still writes a DateTime back.
-                            fieldBuilder.AddComponentParameter(115, "Value", (object)portSetting.ModifiedOn);
+                            fieldBuilder.AddComponentParameter(115, "Value", portSetting.ModifiedOn);
                             fieldBuilder.AddComponentParameter(116, "ValueChanged", EventCallback.Factory.Create<System.DateTime>(this, value => { portSetting.ModifiedOn = value; }));
                             fieldBuilder.AddComponentParameter(117, "ValueExpression", (System.Linq.Expressions.Expression<System.Func<System.DateTime>>)(() => portSetting.ModifiedOn));
                             fieldBuilder.CloseComponent();

@@ -183,7 +183,7 @@ namespace SCADAWEB.Components.Pages
                             fieldBuilder.AddComponentParameter(28, "Style", "display: block; width: 100%");
                             fieldBuilder.AddComponentParameter(29, "Name", "EmpId");
                             // MaxLength caps typed input at 200 characters in the text box only.
-                            fieldBuilder.AddComponentParameter(30, "MaxLength", (long?)200L);
+                            fieldBuilder.AddComponentParameter(30, "MaxLength", 200L);
                             fieldBuilder.AddComponentParameter(31, "Value", userNotification.EmpId);
                             fieldBuilder.AddComponentParameter(32, "ValueChanged", EventCallback.Factory.Create<string>(this, value => userNotification.EmpId = value));
                             // ValueExpression tells the form's EditContext which field this input
@@ -201,7 +201,7 @@ namespace SCADAWEB.Components.Pages
                             fieldBuilder.OpenComponent<RadzenTextBox>(39);
                             fieldBuilder.AddComponentParameter(40, "Style", "display: block; width: 100%");
                             fieldBuilder.AddComponentParameter(41, "Name", "EmpName");
-                            fieldBuilder.AddComponentParameter(42, "MaxLength", (long?)200L);
+                            fieldBuilder.AddComponentParameter(42, "MaxLength", 200L);
                             fieldBuilder.AddComponentParameter(43, "Value", userNotification.EmpName);
                             fieldBuilder.AddComponentParameter(44, "ValueChanged", EventCallback.Factory.Create<string>(this, value => userNotification.EmpName = value));
                             fieldBuilder.AddComponentParameter(45, "ValueExpression", (Expression<Func<string>>)(() => userNotification.EmpName));
@@ -217,7 +217,7 @@ namespace SCADAWEB.Components.Pages
                             fieldBuilder.OpenComponent<RadzenTextBox>(51);
                             fieldBuilder.AddComponentParameter(52, "Style", "display: block; width: 100%");
                             fieldBuilder.AddComponentParameter(53, "Name", "MobilePhone");
-                            fieldBuilder.AddComponentParameter(54, "MaxLength", (long?)200L);
+                            fieldBuilder.AddComponentParameter(54, "MaxLength", 200L);
                             fieldBuilder.AddComponentParameter(55, "Value", userNotification.MobilePhone);
                             fieldBuilder.AddComponentParameter(56, "ValueChanged", EventCallback.Factory.Create<string>(this, value => userNotification.MobilePhone = value));
                             fieldBuilder.AddComponentParameter(57, "ValueExpression", (Expression<Func<string>>)(() => userNotification.MobilePhone));
@@ -233,7 +233,7 @@ namespace SCADAWEB.Components.Pages
                             fieldBuilder.OpenComponent<RadzenTextBox>(63);
                             fieldBuilder.AddComponentParameter(64, "Style", "display: block; width: 100%");
                             fieldBuilder.AddComponentParameter(65, "Name", "Email");
-                            fieldBuilder.AddComponentParameter(66, "MaxLength", (long?)200L);
+                            fieldBuilder.AddComponentParameter(66, "MaxLength", 200L);
                             fieldBuilder.AddComponentParameter(67, "Value", userNotification.Email);
                             fieldBuilder.AddComponentParameter(68, "ValueChanged", EventCallback.Factory.Create<string>(this, value => userNotification.Email = value));
                             fieldBuilder.AddComponentParameter(69, "ValueExpression", (Expression<Func<string>>)(() => userNotification.Email));
@@ -298,7 +298,7 @@ namespace SCADAWEB.Components.Pages
                             fieldBuilder.AddComponentParameter(105, "DateFormat", "dd/MM/yyyy");
                             fieldBuilder.AddComponentParameter(106, "Style", "display: block; width: 100%");
                             fieldBuilder.AddComponentParameter(107, "Name", "CreatedAt");
-                            fieldBuilder.AddComponentParameter(108, "Value", (object)userNotification.CreatedAt);
+                            fieldBuilder.AddComponentParameter(108, "Value", userNotification.CreatedAt);
                             fieldBuilder.AddComponentParameter(109, "ValueChanged", EventCallback.Factory.Create<DateTime>(this, value => userNotification.CreatedAt = value));
                             fieldBuilder.AddComponentParameter(110, "ValueExpression", (Expression<Func<DateTime>>)(() => userNotification.CreatedAt));
                             fieldBuilder.CloseComponent();
