@@ -117,11 +117,11 @@ namespace SCADAWEB.Components.Pages
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
                 // Any failure in the confirm, delete or reload is reported as a notification
                 // instead of being rethrown into the render loop.
-                NotificationService.Notify(new Radzen.NotificationMessage { Severity = Radzen.NotificationSeverity.Error, Summary = "Error", Detail = $"Unable to delete ScadaDeviceLog" });
+                NotificationService.Notify(new Radzen.NotificationMessage { Severity = Radzen.NotificationSeverity.Error, Summary = "Error", Detail = "Unable to delete ScadaDeviceLog" });
             }
         }
 
