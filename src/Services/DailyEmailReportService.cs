@@ -333,7 +333,7 @@ namespace SCADAWEB.Services
                 .Where(x =>
                     x.IsActive &&
                     x.Location != null &&
-                    x.Location == department && x.Location != null &&
+                    x.Location == department &&
                     x.Location != "")
                 .Select(x => x.Location!)
                 .Distinct()
