@@ -59,7 +59,7 @@ namespace SCADAWEB.Components.Pages
             "Others"
         };
 
-        List<string> role = new List<string>
+        List<string> roles = new List<string>
         {
             "Manager",
             "Engineer",
@@ -194,7 +194,7 @@ namespace SCADAWEB.Components.Pages
             builder.AddAttribute(33, "ChildContent", (RenderFragment)(field =>
             {
                 field.OpenComponent<RadzenDropDown<string>>(0);
-                field.AddComponentParameter(1, "Data", role);
+                field.AddComponentParameter(1, "Data", roles);
                 field.AddComponentParameter(2, "Style", "display: block; width: 100%");
                 field.AddComponentParameter(3, "Name", "UserRole");
                 field.AddAttribute(4, "MaxLength", "200");

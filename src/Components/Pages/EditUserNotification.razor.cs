@@ -77,7 +77,7 @@ namespace SCADAWEB.Components.Pages
         "Others"
         };
 
-        private List<string> role = new List<string>()
+        private List<string> roles = new List<string>()
         {
         "Manager",
         "Engineer",
@@ -249,7 +249,7 @@ namespace SCADAWEB.Components.Pages
                             fieldBuilder.OpenComponent<RadzenDropDown<string>>(75);
                             // The role options are the fixed list above. A stored role that is not
                             // in that list still stays bound as the value.
-                            fieldBuilder.AddComponentParameter(76, "Data", role);
+                            fieldBuilder.AddComponentParameter(76, "Data", roles);
                             fieldBuilder.AddComponentParameter(77, "Style", "display: block; width: 100%");
                             fieldBuilder.AddComponentParameter(78, "Name", "UserRole");
                             fieldBuilder.AddAttribute(79, "MaxLength", "200");
