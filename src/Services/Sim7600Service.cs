@@ -68,7 +68,7 @@ namespace SCADAWEB.Services
             port.WriteLine($"AT+CMGS=\"{mobileNo}\"");
             await Task.Delay(3000);
 
-            string response = port.ReadExisting();
+            port.ReadExisting();
 
             port.Write(message);
             // Ctrl+Z (26) ends the message body and tells the modem to send it.
@@ -77,7 +77,7 @@ namespace SCADAWEB.Services
             // Sending can take several seconds, so the reply is read only after a long pause.
             await Task.Delay(10000);
 
-            response = port.ReadExisting();
+            var response = port.ReadExisting();
 
             // The modem answers a sent message with "+CMGS: <reference>"; ERROR, or no reply when
             // it gave no prompt for the body, means that nothing was sent.
@@ -113,13 +113,13 @@ namespace SCADAWEB.Services
 
             port.WriteLine("AT");
             await Task.Delay(1000);
-            var response = port.ReadExisting();
+            port.ReadExisting();
 
             // The trailing semicolon makes ATD place a voice call rather than a data call.
             port.WriteLine($"ATD{mobileNo};");
             await Task.Delay(5000);
 
-            response = port.ReadExisting();
+            var response = port.ReadExisting();
             Console.WriteLine(response);
 
             await Task.Delay(15000);
